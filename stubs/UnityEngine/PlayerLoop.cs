@@ -26,11 +26,11 @@ namespace UnityEngine
         static double time;
 
         /// <summary>
-        /// True while a coroutine or Invoke waits, or a scene or key waits for the next frame.
+        /// True while a coroutine or Invoke waits, or a scene waits for the next frame.
         /// </summary>
         public static bool busy
         {
-            get { return routines.Count > 0 || SceneManager.loading || Input.pressed.Count > 0; }
+            get { return routines.Count > 0 || SceneManager.loading; }
         }
 
         /// <summary>
@@ -71,7 +71,7 @@ namespace UnityEngine
 
             foreach (Routine routine in routines.ToArray())
             {
-                if (routine.frame < frame && time >= routine.resumeTime && routines.Contains(routine) && !Advance(routine))
+                if (routine.frame < frame && time >= routine.resumeTime && !Advance(routine))
                 {
                     routines.Remove(routine);
                 }
@@ -153,7 +153,7 @@ namespace UnityEngine
 
     public static class Input
     {
-        internal static HashSet<KeyCode> pressed = new HashSet<KeyCode>();
+        static HashSet<KeyCode> pressed = new HashSet<KeyCode>();
         static HashSet<KeyCode> down = new HashSet<KeyCode>();
 
         /// <summary>

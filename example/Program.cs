@@ -130,9 +130,10 @@ public static class Program
             screen.AppendLine("  " + controls);
         }
 
+        CardObject[] cards = UnityEngine.Object.FindObjectsOfType<CardObject>();
         foreach (bool dealer in new[] { true, false })
         {
-            CardObject[] hand = UnityEngine.Object.FindObjectsOfType<CardObject>().Where(card => card.DealersHand == dealer).OrderBy(card => card.Index).ToArray();
+            CardObject[] hand = cards.Where(card => card.DealersHand == dealer).OrderBy(card => card.Index).ToArray();
             if (hand.Length > 0)
             {
                 screen.AppendLine((dealer ? "  dealer: " : "  player: ") + string.Join(" | ", hand.Select(card =>

@@ -9,7 +9,6 @@ namespace UnityEngine
     public class Object
     {
         string objectName;
-        internal bool destroyed;
 
         public virtual string name
         {
@@ -82,6 +81,7 @@ namespace UnityEngine
     {
         internal readonly List<Component> components = new List<Component>();
         internal bool keep;
+        internal bool destroyed;
         bool isPrefab;
 
         public Transform transform { get; }

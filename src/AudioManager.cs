@@ -19,6 +19,7 @@ public class AudioManager : MonoBehaviour
         if(instance != null)
         {
             Destroy(gameObject);
+            return;
         }
         else
         {
@@ -26,8 +27,6 @@ public class AudioManager : MonoBehaviour
             DontDestroyOnLoad(gameObject);
         }
 
-        // A duplicate instance still runs this loop and Play before its destruction takes effect
-        // at the end of the frame.
         foreach(Sound s in sounds)
         {
             s.source = gameObject.AddComponent<AudioSource>();

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -224,7 +225,7 @@ public class GameManager : MonoBehaviour
 
     /// <summary>
     /// An overload of SpawnRandomCard that can deal the card hidden. When cardsLeft is empty, the
-    /// deck is reshuffled from the full list.
+    /// deck is reshuffled from the full list, less the cards on the table.
     /// </summary>
     public void SpawnRandomCard(bool dealer, bool hidden)
     {
@@ -233,6 +234,7 @@ public class GameManager : MonoBehaviour
         if(cardsLeft.Count == 0)
         {
             cardsLeft = new List<Card>(cards);
+            cardsLeft.RemoveAll(card => ContainsCard(card, true) || ContainsCard(card, false));
         }
 
         int rndIndex = Random.Range(0, cardsLeft.Count);
@@ -273,6 +275,7 @@ public class GameManager : MonoBehaviour
         if (cardsLeft.Count == 0)
         {
             cardsLeft = new List<Card>(cards);
+            cardsLeft.RemoveAll(card => ContainsCard(card, true) || ContainsCard(card, false));
         }
 
         int rndIndex = Random.Range(0, cardsLeft.Count);
@@ -344,9 +347,9 @@ public class GameManager : MonoBehaviour
                 yield return new WaitForSeconds(0.5F);
             }
 
-            // A total of 17 counting an ace as 11 draws one more card. Only the first ace found
-            // triggers a draw.
-            if (TotalValue_Dealer == 17) // hit on soft 17
+            // A total of 17 counting an ace as 11 draws one more card: the cards' lowest values
+            // then add up to 7. Only the first ace found triggers a draw.
+            if (TotalValue_Dealer == 17 && Dealershand.Sum(card => card.assignedCard.Value1) == 7) // hit on soft 17
             {
                 for (int i = 0; i < Dealershand.Count; i++)
                 {

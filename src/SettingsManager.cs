@@ -114,7 +114,10 @@ public class SettingsManager : MonoBehaviour
             PlayerPrefs.SetFloat(option.PlayerPrefsName, option.VolSlider.value);
         }
 
-        PlayerPrefs.SetInt("Fullscreen", System.Convert.ToInt16(FullscreenToggle.isOn));
+        if (FullscreenToggle != null)
+        {
+            PlayerPrefs.SetInt("Fullscreen", System.Convert.ToInt16(FullscreenToggle.isOn));
+        }
     }
     public void ResetSettings()
     {

@@ -89,6 +89,7 @@ public class TableTests
     [Theory]
     [InlineData(new[] { 2, 3 }, new[] { 10, 8 }, 3, 6, 1, 3)]
     [InlineData(new[] { 1, 6 }, new[] { 10, 8 }, 10, 3, 1, 3)]
+    [InlineData(new[] { 1, 6, 10 }, new[] { 10, 8 }, 10, 3, 1, 3)]
     [InlineData(new[] { 10, 7 }, new[] { 10, 7 }, 10, 2, 5, 2)]
     [InlineData(new[] { 10, 6 }, new[] { 10, 8 }, 10, 3, 1, 3)]
     [InlineData(new[] { 10, 2 }, new[] { 10, 8, 5 }, 10, 2, 3, 0)]

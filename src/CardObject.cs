@@ -41,8 +41,8 @@ public class CardObject : MonoBehaviour
         {
             // The row is centred on the anchor: with 3 cards and spacing 1, xPos is anchor minus
             // 1, so cards sit at -1, 0 and +1.
-            float startPos = GameManager.instance.Dealershand.Count;
-            float xPos = GameManager.instance.dealerPos.position.x - (((float)startPos - 1) * GameManager.instance.cardSpacing) / 2;
+            float cardCount = GameManager.instance.Dealershand.Count;
+            float xPos = GameManager.instance.dealerPos.position.x - ((cardCount - 1) * GameManager.instance.cardSpacing) / 2;
 
             newPos = new Vector3(xPos + Index * GameManager.instance.cardSpacing,
                 GameManager.instance.dealerPos.position.y,
@@ -50,8 +50,8 @@ public class CardObject : MonoBehaviour
         }
         else
         {
-            float startPos = GameManager.instance.playersHand.Count;
-            float xPos = GameManager.instance.playerPos.position.x - (((float)startPos - 1) * GameManager.instance.cardSpacing) / 2;
+            float cardCount = GameManager.instance.playersHand.Count;
+            float xPos = GameManager.instance.playerPos.position.x - ((cardCount - 1) * GameManager.instance.cardSpacing) / 2;
 
             newPos = new Vector3(xPos + Index * GameManager.instance.cardSpacing, 
                 GameManager.instance.playerPos.position.y, 
